@@ -33,7 +33,7 @@ namespace ELGGAPI.Data
                {
                    // The incoming id is the portal entity GUID. After the call, the same field
                    // holds the player user id.
-                   cmd.Parameters.Add("pElggEntityGUID", idclass.id);
+                   cmd.Parameters.AddWithValue("pElggEntityGUID", idclass.id);
                    cmd.CommandType = CommandType.StoredProcedure;
                    cmd.Connection.Open();
                    // CloseConnection ties the connection's lifetime to the reader, so closing the
@@ -65,8 +65,8 @@ namespace ELGGAPI.Data
             {
                 using (MySqlCommand cmd = new MySqlCommand(APIHelper.DBName + "my_setInterestedgames", conn))
                 {
-                    cmd.Parameters.Add("pelggentityguid", InterestedGame.playerid);
-                    cmd.Parameters.Add("pgamesID", InterestedGame.gameid);
+                    cmd.Parameters.AddWithValue("pelggentityguid", InterestedGame.playerid);
+                    cmd.Parameters.AddWithValue("pgamesID", InterestedGame.gameid);
                     cmd.CommandType = CommandType.StoredProcedure;
                     cmd.Connection.Open();
                     MySqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
@@ -270,7 +270,7 @@ namespace ELGGAPI.Data
                     using (MySqlCommand cmd = new MySqlCommand(APIHelper.DBName + "my_getElggUserExceptGamePlayer", conn))
                     {
                         // The parameter name must match the procedure's declared parameter name.
-                        cmd.Parameters.Add("UserID", DBNull.Value);
+                        cmd.Parameters.AddWithValue("UserID", DBNull.Value);
                         cmd.CommandType = CommandType.StoredProcedure;
                         using (MySqlDataAdapter da = new MySqlDataAdapter(cmd))
                         {
@@ -363,7 +363,7 @@ namespace ELGGAPI.Data
             {
                 using (MySqlCommand cmd = new MySqlCommand(APIHelper.DBName + "my_getPlayerProfile", conn))
                 {
-                    cmd.Parameters.Add("UserID", DBNull.Value);
+                    cmd.Parameters.AddWithValue("UserID", DBNull.Value);
                     cmd.CommandType = CommandType.StoredProcedure;
                     using (MySqlDataAdapter da = new MySqlDataAdapter(cmd))
                     {
@@ -448,7 +448,7 @@ namespace ELGGAPI.Data
             {
                 using (MySqlCommand cmd = new MySqlCommand(APIHelper.DBName + "my_getPlayerProfileByToken", conn))
                 {
-                    cmd.Parameters.Add("pToken", pToken);
+                    cmd.Parameters.AddWithValue("pToken", pToken);
                     cmd.CommandType = CommandType.StoredProcedure;
                     using (MySqlDataAdapter da = new MySqlDataAdapter(cmd))
                     {
@@ -533,7 +533,7 @@ namespace ELGGAPI.Data
                 {
                     using (MySqlCommand cmd = new MySqlCommand(APIHelper.DBName +"my_getPlayerProfile", conn))
                     {
-                        cmd.Parameters.Add("UserID", PlayerId);
+                        cmd.Parameters.AddWithValue("UserID", PlayerId);
                         cmd.CommandType = CommandType.StoredProcedure;
                         using (MySqlDataAdapter da = new MySqlDataAdapter(cmd))
                         {
