@@ -55,10 +55,10 @@ namespace ELGGAPI.Tests
         {
             string token = await Api.ProviderToken();
             int game = await AddGame(token, "dice");
-            string mine = await AddInstance(token, game, 7001, "a=1");
-            string other = await AddInstance(token, game, 7002, "b=2");
+            string mine = await AddInstance(token, game, 100000 + game, "a=1");
+            string other = await AddInstance(token, game, 200000 + game, "b=2");
 
-            var byPlayer = await Api.Get($"api/GameInstance/GetGameInstance?gameinstanceid=&action=&palyerid=7001&access_token={token}");
+            var byPlayer = await Api.Get($"api/GameInstance/GetGameInstance?gameinstanceid=&action=&palyerid={100000 + game}&access_token={token}");
             var instance = byPlayer.Data().EnumerateArray().Single();
             Assert.Equal(mine, instance.GetProperty("guid").GetString());
             Assert.Equal(JsonValueKind.Null, instance.GetProperty("parameters").ValueKind);
