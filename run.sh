@@ -15,7 +15,7 @@ mkdir -p "$RUN"
 install() {
     local missing="" p
     for p in mono-devel mono-fastcgi-server4 nginx mariadb-server; do
-        dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"
+        dpkg-query -W -f '${Status}' "$p" 2>/dev/null | grep -q "ok installed" || missing="$missing $p"
     done
     if [ -n "$missing" ]; then
         apt-get update >"$RUN/apt.log" 2>&1
