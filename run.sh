@@ -66,7 +66,10 @@ CONF
         >"$RUN/fastcgi.log" 2>&1 </dev/null &
     echo $! >"$RUN/fastcgi.pid"
     nginx -c "$RUN/nginx.conf"
-    curl -s -o /dev/null --retry 30 --retry-connrefused --retry-delay 2 --max-time 120 "http://127.0.0.1:$PORT/" || true
+    for i in $(seq 60); do
+        curl -sf -o /dev/null --max-time 120 "http://127.0.0.1:$PORT/" && break
+        sleep 1
+    done
     echo "ELGGAPI is at http://127.0.0.1:$PORT/ (logs in $RUN)"
 }
 
