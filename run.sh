@@ -48,9 +48,12 @@ http {
     server {
         listen 127.0.0.1:$PORT;
         root $ROOT/src;
-        # The portal's profile icons (stand-in): one blank image per size, unknown sizes 404.
+        # The portal's profile icons (stand-in): one blank image per size, unknown sizes 404,
+        # streamed in chunks with no Content-Length (ssi), as the portal's script sends them.
         location = /mod/profile/icondirect.php {
             root $ROOT/stubs/portal;
+            ssi on;
+            ssi_types image/png;
             try_files /icons/\$arg_size.png =404;
         }
         location / {

@@ -339,9 +339,9 @@ namespace ELGGAPI.Controllers
                 {
                     stat = -100;
                 }
-                else
+                else if (!int.TryParse(status, out stat))
                 {
-                    int.TryParse(status, out stat);
+                    stat = -100;
                 }
 
                 int showfriend = 0;

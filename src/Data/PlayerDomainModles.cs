@@ -692,11 +692,19 @@ namespace ELGGAPI.Data
 
                 using (BinaryReader br = new BinaryReader(stream))
                 {
-                    // Reads exactly ContentLength bytes. If the server omits Content-Length,
-                    // ContentLength is -1, ReadBytes throws on the negative count, and the catch
-                    // below turns that into null.
+                    // Reads exactly ContentLength bytes. If the server omits Content-Length
+                    // (a chunked body), ContentLength is -1 and the body is read to its end.
                     int len = (int)(response.ContentLength);
-                    buf = br.ReadBytes(len);
+                    if (len < 0)
+                    {
+                        MemoryStream ms = new MemoryStream();
+                        stream.CopyTo(ms);
+                        buf = ms.ToArray();
+                    }
+                    else
+                    {
+                        buf = br.ReadBytes(len);
+                    }
                     br.Close();
                 }
 

@@ -128,6 +128,7 @@ namespace ELGGAPI.Tests
                 urls.Data().EnumerateArray().Select(i => i.GetProperty("imagetype").GetString()));
             Assert.EndsWith("guid=1&size=topbar", urls.Data()[5].GetProperty("image").GetString());
 
+            // The stand-in streams the icons in chunks, with no Content-Length.
             var binary = await Api.Get($"api/Player/GetProfileImagesBinary?playerid=1&access_token={token}");
             Assert.All(binary.Data().EnumerateArray(), i => Assert.StartsWith("iVBORw0KGgo", i.GetProperty("image").GetString()));
 
