@@ -79,7 +79,7 @@ namespace ELGGAPI.Controllers
                     objResponce.Message = "Unable to add duplicate metrics.";
                     return objResponce;
                 }
-                objResponce.Data = new Idclass() { id = int.Parse(objMat.playerid.ToString()) };
+                objResponce.Data = new Idclass() { id = objMat.playerid.Value };
                 objResponce.Message = null;
 
                 return objResponce;

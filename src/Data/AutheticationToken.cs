@@ -59,7 +59,6 @@ namespace ELGGAPI.Data
         public static AutheticationToken ValidateToken(string Auth_Token)
         {
             String Conn = APIHelper.ConnectionString;
-            int TickCount = APIHelper.Ticks;
             int count = 0;
             AutheticationToken objToken = new AutheticationToken();
             using (MySqlConnection con = new MySqlConnection(Conn))

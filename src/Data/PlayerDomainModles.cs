@@ -26,7 +26,6 @@ namespace ELGGAPI.Data
 
         public static Idclass RegisterUserAsPlayer(Idclass idclass)
        {
-           PlayerModel player = new PlayerModel();
            using (MySqlConnection conn = new MySqlConnection(APIHelper.ConnectionString))
            {
                using (MySqlCommand cmd = new MySqlCommand(APIHelper.DBName + "my_elggUser_Registration", conn))
@@ -89,8 +88,6 @@ namespace ELGGAPI.Data
         /// </summary>
         public static PlayerMetrics AddGameMatrics(PlayerMetrics Metrics)
         {
-            PlayerModel player = new PlayerModel();
-
             using (MySqlConnection conn = new MySqlConnection(APIHelper.ConnectionString))
             {
                 using (MySqlCommand cmd = new MySqlCommand(APIHelper.DBName + "my_gameMetrics", conn))
@@ -136,9 +133,7 @@ namespace ELGGAPI.Data
                 }
                 else
                 {
-                    // The cast to object selects the (name, object) constructor, so DBNull is
-                    // bound as the parameter value.
-                    cmd.Parameters.Add(new MySqlParameter("pContactID", (object)DBNull.Value));
+                    cmd.Parameters.Add(new MySqlParameter("pContactID", DBNull.Value));
                 }
                 // A non-positive entity GUID is also sent as NULL, following the same rule as
                 // contactid.
@@ -148,7 +143,7 @@ namespace ELGGAPI.Data
                 }
                 else
                 {
-                    cmd.Parameters.Add(new MySqlParameter("pElggentityGuid", (object)DBNull.Value));
+                    cmd.Parameters.Add(new MySqlParameter("pElggentityGuid", DBNull.Value));
                 }
 
                 // These values are passed exactly as supplied, with no null or range handling
@@ -195,7 +190,6 @@ namespace ELGGAPI.Data
         public static Idclass AddPlayer(PlayerModel Player)
             {
                 string conn =APIHelper.ConnectionString;
-                int id=0;
                 // Counts the profile options. This count is passed as pLoopTime so the procedure
                 // knows how many Profile elements the xml parameter holds.
                 int ProfileLoop = 0;
@@ -243,9 +237,7 @@ namespace ELGGAPI.Data
 
                     while (dr.Read())
                     {                      
-                        // id only counts the rows read. The return value uses UserId, taken from
-                        // the last row.
-                        id++;                     
+                        // UserId is taken from the last row.
                         UserId=int.Parse(dr["UserId"].ToString());                     
                     }
 
@@ -294,8 +286,7 @@ namespace ELGGAPI.Data
                         p.name=row["name"].ToString();
                         p.username = row["userName"].ToString();
                         p.email = row["email"].ToString();
-                        string photoYurl = url + "mod/profile/icondirect.php?joindate=" + row["time_created"].ToString() + "&guid=" + p.id + "&size=" + "large";
-                        p.photo = photoYurl;
+                        p.photo = url + "mod/profile/icondirect.php?joindate=" + row["time_created"].ToString() + "&guid=" + p.id + "&size=" + "large";
                         List<ProfileOptions> list = new List<ProfileOptions>();
 
 
@@ -385,8 +376,7 @@ namespace ELGGAPI.Data
                     p.name=row["name"].ToString();
                     p.username = row["userName"].ToString();
                     p.email = row["email"].ToString();
-                    string photoYurl =url+"mod/profile/icondirect.php?joindate=" + row["time_created"].ToString() + "&guid="+p.id+"&size="+"large";
-                    p.photo=photoYurl;
+                    p.photo=url+"mod/profile/icondirect.php?joindate=" + row["time_created"].ToString() + "&guid="+p.id+"&size="+"large";
                     List<ProfileOptions> list = new List<ProfileOptions>();
 
 
@@ -470,8 +460,7 @@ namespace ELGGAPI.Data
                     player.name=row["name"].ToString();
                     player.username = row["userName"].ToString();
                     player.email = row["email"].ToString();
-                    string photoYurl = changedUrl + "mod/profile/icondirect.php?joindate=" + row["time_created"].ToString() + "&guid=" + player.id + "&size=" + "large";
-                    player.photo=photoYurl;
+                    player.photo=changedUrl + "mod/profile/icondirect.php?joindate=" + row["time_created"].ToString() + "&guid=" + player.id + "&size=" + "large";
                     List<ProfileOptions> list = new List<ProfileOptions>();
                     if (System.DBNull.Value != row["briefdescription"])
                     {
@@ -555,8 +544,7 @@ namespace ELGGAPI.Data
                         player.name=row["name"].ToString();
                         player.username = row["userName"].ToString();
                         player.email = row["email"].ToString();
-                        string photoYurl = url + "mod/profile/icondirect.php?joindate=" + row["time_created"].ToString() + "&guid=" + player.id + "&size=" + "large";
-                        player.photo = photoYurl;
+                        player.photo = url + "mod/profile/icondirect.php?joindate=" + row["time_created"].ToString() + "&guid=" + player.id + "&size=" + "large";
                         List<ProfileOptions> list = new List<ProfileOptions>();
    
 
@@ -681,9 +669,6 @@ namespace ELGGAPI.Data
 
             try
             {
-                // myProxy is created but never assigned to req, so the request uses the default
-                // proxy settings.
-                WebProxy myProxy = new WebProxy();
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
                 HttpWebResponse response = (HttpWebResponse)req.GetResponse();
 
@@ -834,40 +819,15 @@ namespace ELGGAPI.Data
                      // means false.
                      if (Status != -100)
                      {
-                         string status = "";
-                         if (Status == 1)
-                         {
-                             status = "true";
-                         }
-                         else
-                         {
-                             status = "false";
-                         }
-                         bool Onlinestatus;
-                         // The strings are only ever "true" or "false", so TryParse always
-                         // succeeds. The result is the same as Status == 1.
-                         bool.TryParse(status, out Onlinestatus);
-                         
-                         cmd.Parameters.AddWithValue("pStatus", Onlinestatus);
+                         cmd.Parameters.AddWithValue("pStatus", Status == 1);
                      }
                      else
                      {
                          cmd.Parameters.AddWithValue("pStatus", DBNull.Value);
                      }
-                     string ShowFriend = "";
                      // Only 1 turns on the friends option. Every other value sends false. Unlike
                      // the other two arguments, this one is never sent as NULL.
-                     if (ShowFriends == 1)
-                     {
-                         ShowFriend = "true";
-                     }
-                     else
-                     {
-                         ShowFriend = "false";
-                     }
-                     bool IsAcadmin;
-                     bool.TryParse(ShowFriend, out IsAcadmin);
-                     cmd.Parameters.AddWithValue("pShowFriend", IsAcadmin);
+                     cmd.Parameters.AddWithValue("pShowFriend", ShowFriends == 1);
                      cmd.CommandType = CommandType.StoredProcedure;
                      using (MySqlDataAdapter da = new MySqlDataAdapter(cmd))
                      {
