@@ -56,30 +56,30 @@ namespace ELGGAPI.Controllers
                     return objResponce;
                 }
 
-                PlayerMetrics objMat = PlayerDomainModles.AddGameMatrics(request.Data);
+                PlayerMetrics objMetrics = PlayerDomainModles.AddGameMetrics(request.Data);
 
 
-                if(objMat.gameid == null)
+                if(objMetrics.gameid == null)
                 {
                     objResponce.Data = null;
                     objResponce.Message = "Invalid GameId.";
                     return objResponce;
                 }
 
-                if (objMat.playerid == null)
+                if (objMetrics.playerid == null)
                 {
                     objResponce.Data = null;
                     objResponce.Message = "Invalid PlayerId.";
                     return objResponce;
                 }
 
-                if (objMat.playerid == -100)
+                if (objMetrics.playerid == -100)
                 {
                     objResponce.Data = null;
                     objResponce.Message = "Unable to add duplicate metrics.";
                     return objResponce;
                 }
-                objResponce.Data = new Idclass() { id = objMat.playerid.Value };
+                objResponce.Data = new Idclass() { id = objMetrics.playerid.Value };
                 objResponce.Message = null;
 
                 return objResponce;
@@ -148,8 +148,8 @@ namespace ELGGAPI.Controllers
                     objResponce.Message = "Token is invalid";
                     return objResponce;
                 }
-                int ipalayerid;
-                bool isok = int.TryParse(playerid, out ipalayerid);
+                int iplayerid;
+                bool isok = int.TryParse(playerid, out iplayerid);
                 if (!isok)
                 {
                     objResponce.Data = null;
@@ -157,7 +157,7 @@ namespace ELGGAPI.Controllers
                     return objResponce;
                 }
                 
-                objResponce.Data = PlayerDomainModles.GetPlayerProfileImagesBinary(ipalayerid);
+                objResponce.Data = PlayerDomainModles.GetPlayerProfileImagesBinary(iplayerid);
                 objResponce.Message = null;
                 return objResponce;
             }
@@ -181,8 +181,8 @@ namespace ELGGAPI.Controllers
                     objResponce.Message = "Token is invalid";
                     return objResponce;
                 }
-                int ipalayerid;
-                bool isok = int.TryParse(playerid, out ipalayerid);
+                int iplayerid;
+                bool isok = int.TryParse(playerid, out iplayerid);
                 if (!isok)
                 {
                     objResponce.Data = null;
@@ -190,7 +190,7 @@ namespace ELGGAPI.Controllers
                     return objResponce;
                 }
 
-                objResponce.Data = PlayerDomainModles.GetPlayerProfileImages(ipalayerid);
+                objResponce.Data = PlayerDomainModles.GetPlayerProfileImages(iplayerid);
                 objResponce.Message = null;
                 return objResponce;
             }
@@ -221,12 +221,12 @@ namespace ELGGAPI.Controllers
                     objResponce.Message = "Token is invalid";
                     return objResponce;
                 }
-                int ipalayerid = 0;
-                int.TryParse(playerid, out ipalayerid);
+                int iplayerid = 0;
+                int.TryParse(playerid, out iplayerid);
                 int igameid = 0;
                 int.TryParse(gameid, out igameid);
                 
-                PlayerMetrics obj = PlayerDomainModles.GetGameMetrics(ipalayerid, igameid);
+                PlayerMetrics obj = PlayerDomainModles.GetGameMetrics(iplayerid, igameid);
 
                 objResponce.Data = obj;
                 objResponce.Message = null;
@@ -304,10 +304,10 @@ namespace ELGGAPI.Controllers
                     objResponce.Message = "Token is invalid";
                     return objResponce;
                 }
-                int ipalayerid = 0;
-                int.TryParse(playerid, out ipalayerid);
+                int iplayerid = 0;
+                int.TryParse(playerid, out iplayerid);
                 
-                PlayerModel obj = PlayerDomainModles.GetPlayerInfo(ipalayerid);
+                PlayerModel obj = PlayerDomainModles.GetPlayerInfo(iplayerid);
 
                 objResponce.Data = obj;
                 objResponce.Message = null;
@@ -332,8 +332,8 @@ namespace ELGGAPI.Controllers
                     objResponce.Message = "Token is invalid";
                     return objResponce;
                 }
-                int ipalayerid = 0;
-                int.TryParse(playerid, out ipalayerid);
+                int iplayerid = 0;
+                int.TryParse(playerid, out iplayerid);
                 int stat = -100;
                 if (String.IsNullOrEmpty(status))
                 {
@@ -355,7 +355,7 @@ namespace ELGGAPI.Controllers
                 }
                 
 
-                var obj = PlayerDomainModles.GetPlayerstatus(ipalayerid, stat, showfriend);
+                var obj = PlayerDomainModles.GetPlayerstatus(iplayerid, stat, showfriend);
 
                 objResponce.Data = obj;
                 objResponce.Message = null;

@@ -48,7 +48,7 @@ namespace ELGGAPI.Controllers
                     objResponce.Message = "Token is invalid";
                     return objResponce;
                 }
-                Idclass i = ProviderDomainModles.AddProdiver(request.Data);
+                Idclass i = ProviderDomainModles.AddProvider(request.Data);
                 if (i.id == -100)
                 {
                     objResponce.Data = null;

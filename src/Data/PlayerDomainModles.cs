@@ -86,7 +86,7 @@ namespace ELGGAPI.Data
         /// Stores a metrics string for a player and game. Returns the same instance, with playerid
         /// and gameid overwritten from the columns the procedure echoes back.
         /// </summary>
-        public static PlayerMetrics AddGameMatrics(PlayerMetrics Metrics)
+        public static PlayerMetrics AddGameMetrics(PlayerMetrics Metrics)
         {
             using (MySqlConnection conn = new MySqlConnection(APIHelper.ConnectionString))
             {
@@ -449,7 +449,7 @@ namespace ELGGAPI.Data
            
             if (ds.Tables.Count > 0)
             {
-                string changedUrl = ds.Tables[0].Rows[0]["url"].ToString();
+                string url = ds.Tables[0].Rows[0]["url"].ToString();
                 DataTable dt = ds.Tables[1];
                 if (dt.Rows.Count > 0)
                 {
@@ -460,7 +460,7 @@ namespace ELGGAPI.Data
                     player.name=row["name"].ToString();
                     player.username = row["userName"].ToString();
                     player.email = row["email"].ToString();
-                    player.photo=changedUrl + "mod/profile/icondirect.php?joindate=" + row["time_created"].ToString() + "&guid=" + player.id + "&size=" + "large";
+                    player.photo=url + "mod/profile/icondirect.php?joindate=" + row["time_created"].ToString() + "&guid=" + player.id + "&size=" + "large";
                     List<ProfileOptions> list = new List<ProfileOptions>();
                     if (System.DBNull.Value != row["briefdescription"])
                     {

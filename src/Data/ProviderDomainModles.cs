@@ -13,7 +13,7 @@ namespace ELGGAPI.Data
         /// <summary>
         /// Signs up a game provider. Returns its id, or -100 when the username is taken.
         /// </summary>
-        public static Idclass AddProdiver(ProviderModel provider)
+        public static Idclass AddProvider(ProviderModel provider)
         {
             int UserId = 0;
             using (MySqlConnection con = new MySqlConnection(APIHelper.ConnectionString))
